@@ -1,0 +1,65 @@
+using System;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Threading.Tasks;
+using Brostech;
+using Brostech.Exceptions;
+using Brostech.Http;
+using DorleTor.Payment.Clients.Esb.Models;
+using DorleTor.Payment.Clients.Esb.Responses;
+using Newtonsoft.Json;
+
+namespace DorleTor.Payment.Clients.Esb
+{
+    /// <summary>
+    /// Same as the v2.0 client but targets the v1.0 debt-collection path; changes to error mapping
+    /// should be kept in step with it.
+    /// </summary>
+    public class EsbDebtCollectionV1HttpClient : JsonHttpClient<string, EsbDebtCollectionResponse>
+    {
+        public EsbDebtCollectionV1HttpClient(IServiceProvider provider) :
+            base(provider, "payment",  "api/v1.0/t24/debt_collection"){}
+
+        protected override async Task PrepareHeaders(HttpHeaders headers)
+        {
+            await base.PrepareHeaders(headers);
+        }
+
+        /// <summary>
+        /// Maps a handled bus error body to CaughtException. A body that is not error JSON gives a
+        /// null code, replaced by an empty string, and a null message.
+        /// </summary>
+        protected override async Task ThrowCaughtError(HttpResponseMessage response, System.Threading.CancellationToken cancellation = default)
+        {
+            var responseString = await response.Content.ReadAsStringAsync(cancellation);
+            var createContractError = JsonConvert.DeserializeObject<EsbErrorMessage>(responseString);
+            
+            throw new CaughtException(createContractError?.Error?.Code ?? "", createContractError?.Error?.Message);
+        }
+        
+        /// <summary>
+        /// Server errors become UncaughtException with the same code and message extraction, so
+        /// callers can tell them apart from CaughtException.
+        /// </summary>
+        protected override async Task ThrowInternalServerError(HttpResponseMessage response, System.Threading.CancellationToken cancellation = default)
+        {
+            var responseString = await response.Content.ReadAsStringAsync(cancellation);
+            var createContractError = JsonConvert.DeserializeObject<EsbErrorMessage>(responseString);
+            throw new UncaughtException(createContractError?.Error?.Code ?? "", createContractError?.Error?.Message);
+        }
+
+        /// <summary>
+        /// No body is sent; all request data travels in the URL built from the request string.
+        /// </summary>
+        protected override async Task<HttpRequestMessage> CreateRequestMessage(Uri url, string request)
+        {
+            await Task.CompletedTask;
+
+            return new HttpRequestMessage()
+            {
+                Method = HttpMethod.Get, 
+                RequestUri = url.AppendUri(request)
+            };
+        }
+    }
+}

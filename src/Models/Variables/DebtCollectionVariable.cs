@@ -1,0 +1,57 @@
+namespace DorleTor.Payment.Models.Variables;
+
+/// <summary>
+/// Debt collection figures as named in workflow variables; these names differ from
+/// DebCollectionInfoModel (Fullname, AcctBalance4200), so mapping between them must be by hand.
+/// </summary>
+public class DebtCollectionVariable
+{
+    /// <summary>
+    /// Phí
+    /// </summary>
+    public double? FeeAmount { get; set; }
+    /// <summary>
+    /// Tổng tiền gốc + lãi quá hạn
+    /// </summary>
+    public double? PastDueAmount { get; set; }
+    /// <summary>
+    /// Gốc quá hạn
+    /// </summary>
+    public double? PastDuePAmount { get; set; }
+    /// <summary>
+    /// Lãi quá hạn
+    /// </summary>
+    public double? PastDueIAmount { get; set; }
+    /// <summary>
+    /// Ngày tới hạn
+    /// </summary>
+    public DateOnly? NextPeriodDate { get; set; }
+    /// <summary>
+    /// Số tiền gốc + lãi tới hạn
+    /// </summary>
+    public double? NextPeriodAmount { get; set; }
+    /// <summary>
+    /// Tổng số tiền tới hạn = số tiền trong log + 4800 của số tiền tới hạn kì kế tiếp
+    /// </summary>
+    public double? TotalNextPeriodAmount { get; set; }
+    /// <summary>
+    /// Tên khách hàng
+    /// </summary>
+    public string? Fullname { get; set; }
+    /// <summary>
+    /// Ngày đáo hạn
+    /// </summary>
+    public DateOnly? MaturityDate { get; set; }
+    /// <summary>
+    /// Số dư 4200
+    /// </summary>
+    public double? AcctBalance4200 { get; set; }
+    /// <summary>
+    /// Tổng số tiền phải trả
+    /// </summary>
+    public double? TotalAmount { get; set; }
+    /// <summary>
+    /// Số tiền quá hạn
+    /// </summary>
+    public double? Pdamt { get; set; }
+}
