@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using Melnoren.Zeebe.Workers;
+using Brostech.Zeebe.Workers;
 using Zeebe.Client.Api.Responses;
 using Zeebe.Client.Api.Worker;
 using DorleTor.Payment.Models.Variables;

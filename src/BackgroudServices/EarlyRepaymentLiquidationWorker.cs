@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using System.Threading;
-using Melnoren.Zeebe.Workers;
+using Brostech.Zeebe.Workers;
 using Zeebe.Client.Api.Worker;
 using Zeebe.Client.Api.Responses;
 using DorleTor.Payment.Models.Variables;

@@ -1,4 +1,3 @@
-using Brostech.Helpers.ObjectUtils;
 using DorleTor.Payment.Models;
 using DorleTor.Payment.Models.Variables;
 using DorleTor.Payment.Providers.Abstractions;

@@ -5,10 +5,10 @@ using System.Threading;
 using Newtonsoft.Json;
 using System.Text;
 using DorleTor.Payment.Clients.Esb.Models;
-using Melnoren.Exceptions;
+using Brostech.Exceptions;
 using DorleTor.Payment.Clients.Esb.Requests;
 using DorleTor.Payment.Clients.Esb.Responses;
-using Melnoren.Http;
+using Brostech.Http;
 
 namespace DorleTor.Payment.Clients.Esb
 {
