@@ -1,3 +1,5 @@
+using Brostech.Zeebe.Workers;
+using DorleTor.Payment.BackgroudServices;
 using DorleTor.Payment.Clients.Esb;
 using DorleTor.Payment.Providers;
 using DorleTor.Payment.Providers.Abstractions;
@@ -37,6 +39,18 @@ internal static class PaymentUtils
 
         #region Payment Providers
         services.AddSingleton<IDorleTorPaymentProvider, DorleTorPaymentProvider>();
+        #endregion
+
+        #region Zeebe Workers
+        // Each worker is handed the jobs of the task type in its ZeebeTask attribute.
+        services.AddZeebeWorker<LoanListWorker>();
+        services.AddZeebeWorker<DebtCollectionWorker>();
+        services.AddZeebeWorker<DebtCollectionV1Worker>();
+        services.AddZeebeWorker<EarlyRepaymentWorkerWorker>();
+        services.AddZeebeWorker<EarlyRepaymentLiquidationWorker>();
+        services.AddZeebeWorker<PaymentScheduleWorker>();
+        services.AddZeebeWorker<RepaymentWorker>();
+        services.AddZeebeWorker<LiquidationWorker>();
         #endregion
     }
 }

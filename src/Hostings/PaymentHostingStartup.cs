@@ -1,6 +1,8 @@
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.Extensions.DependencyInjection;
 
+[assembly: HostingStartup(typeof(DorleTor.Payment.Hostings.PaymentHostingStartup))]
+
 namespace DorleTor.Payment.Hostings;
 
 /// <summary>

@@ -78,6 +78,7 @@ namespace DorleTor.Payment.Handlers.DebtInfos
             {
                 EarlyRepayment = new EarlyRepaymentVariable()
                 {
+                    EarlyRepayments = result?.PaymentList,
                     ChargeAmount = !string.IsNullOrEmpty(result?.ChargeAmount?.Trim()) ? ConvertUtils.GetDouble(result?.ChargeAmount?.Trim()) : null,
                     RemunerationFees = !string.IsNullOrEmpty(result?.RemunerationFees?.Trim()) ? ConvertUtils.GetDouble(result?.RemunerationFees?.Trim()) : null,
                     LiquidationAmount = !string.IsNullOrEmpty(result?.TotalAmountRpy) ? ConvertUtils.GetDouble(result.TotalAmountRpy) : null,
