@@ -144,9 +144,9 @@ public class DorleTorLoanProvider : IDorleTorLoanProvider
         foreach (var (value, i) in models.Select((value, i) => (value, i)))
         {
             // The first entry is always skipped, so Period numbering starts at 1 for the second
-            // entry; entries whose PaymentDate is not a JSON string are dropped but still use up
-            // an index.
-            if (i == 0 || value.PaymentDate.Type != JTokenType.String) continue;
+            // entry; entries whose PaymentDate is missing or not a JSON string are dropped but still
+            // use up an index.
+            if (i == 0 || value.PaymentDate?.Type != JTokenType.String) continue;
             PaymentHistoryModel model = new()
             {
                 Period = i,

@@ -10,6 +10,7 @@ using FluentValidation;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json;
 using Xunit;
 using Zeebe.Client.Api.Responses;
 
@@ -59,6 +60,17 @@ public class PaymentTests
         Assert.Equal((3590000d, 70000d), (info.Liquidation!.LiquidationAmount, info.Liquidation.ChargeAmount));
         // The balance above the past-due amount reduces the month's 1,215,000.
         Assert.Equal((1215000d, 1015000d), (info.NextPeriodAmount, info.OutsNextPeriodAmount));
+
+        // A host whose JSON leaves nulls out: the row without a date has no PaymentDate field, and is dropped all the same.
+        JsonConvert.DefaultSettings = () => new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore };
+        try
+        {
+            Assert.Equal([1, 3], (await harness.LoanInfoAsync("LD2301000001")).PaymentHistories.Select(x => x.Period));
+        }
+        finally
+        {
+            JsonConvert.DefaultSettings = null;
+        }
     }
 
     [Fact]
