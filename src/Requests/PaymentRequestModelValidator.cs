@@ -2,7 +2,7 @@ using FluentValidation;
 
 namespace DorleTor.Payment.Requests;
 
-public class PaymentRequestModelValidator : AbstractValidator<PaymentRequestModel>
+public class PaymentRequestModelValidator : BaseRequestValidator<PaymentRequestModel>
 {
     public PaymentRequestModelValidator()
     {

@@ -116,12 +116,13 @@ public class PaymentTests
         var loan = new LoanRequestValidator();
         var longText = new string('x', 101);
 
-        Assert.Empty(Messages(payment, new PaymentRequestModel { PaymentType = "Liquidation", Repayment = new() { TotalAmount = 0, TransactionID = "T" } }));
-        Assert.Equal(["Thông tin PaymentType không đúng", "Thiếu thông tin TotalAmount", "Thiếu thông tin TransactionID", "Độ dài TransactionTimestamp tối đa 50 ký tự"],
+        Assert.Empty(Messages(payment, new PaymentRequestModel { RequestId = "r", ContractNumber = "c", PaymentType = "Liquidation", Repayment = new() { TotalAmount = 0, TransactionID = "T" } }));
+        // The base rules too: a payment request without its identifiers.
+        Assert.Equal(["Thiếu thông tin RequestId", "Thiếu thông tin contractNumber", "Thông tin PaymentType không đúng", "Thiếu thông tin TotalAmount", "Thiếu thông tin TransactionID", "Độ dài TransactionTimestamp tối đa 50 ký tự"],
             Messages(payment, new PaymentRequestModel { PaymentType = "Refund", Repayment = new() { TransactionTimestamp = longText } }));
         Assert.Equal(["Độ dài TransactionID tối đa 50 ký tự"],
-            Messages(payment, new PaymentRequestModel { PaymentType = "Repayment", Repayment = new() { TotalAmount = 1, TransactionID = longText } }));
-        Assert.Equal(["Thiếu thông tin Repayment"], Messages(payment, new PaymentRequestModel { PaymentType = "Repayment", Repayment = null! }));
+            Messages(payment, new PaymentRequestModel { RequestId = "r", ContractNumber = "c", PaymentType = "Repayment", Repayment = new() { TotalAmount = 1, TransactionID = longText } }));
+        Assert.Equal(["Thiếu thông tin Repayment"], Messages(payment, new PaymentRequestModel { RequestId = "r", ContractNumber = "c", PaymentType = "Repayment", Repayment = null! }));
 
         Assert.Empty(Messages(loan, new LoanRequestModel { RequestId = "r", ContractNumber = "c" }));
         Assert.Equal(["Thiếu thông tin RequestId", "Thiếu thông tin contractNumber"], Messages(loan, new LoanRequestModel()));
