@@ -1,3 +1,4 @@
+using System.Globalization;
 using Newtonsoft.Json;
 
 namespace DorleTor.Payment.Clients.Esb.Requests;
@@ -17,7 +18,7 @@ public class EsbDebtPaymentRequest
             PaymentChannelCode = paymentChannelCode,
             ContractNumber = contractNumber,
             PartnerRefId = transactionId,
-            PaymentAmount = paymentAmount.ToString()
+            PaymentAmount = paymentAmount.ToString(CultureInfo.InvariantCulture)
         };
     }
 
