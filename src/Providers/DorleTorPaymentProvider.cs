@@ -26,7 +26,7 @@ public class DorleTorPaymentProvider : IDorleTorPaymentProvider
         var variables = request.Create();
         
         // The Zeebe client is resolved per call from the root provider rather than injected.
-        var client = Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<IZeebeClient>(_provider);
+        var client = _provider.GetRequiredService<IZeebeClient>();
 
         // WithResult makes the call block until the process instance completes, so the response
         // reflects the workflow's outcome; cancellation aborts the wait.

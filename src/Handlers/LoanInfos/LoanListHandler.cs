@@ -25,7 +25,7 @@ public class LoanListHandler
     public LoanListHandler(IServiceProvider provider)
     {
         _provider = provider;
-        _logger = Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<ILogger<LoanListHandler>>(_provider);
+        _logger = _provider.GetRequiredService<ILogger<LoanListHandler>>();
     }
     
     /// <summary>
@@ -59,7 +59,7 @@ public class LoanListHandler
     {
         try
         {
-            var caller = Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<EsbLoanHttpClient>(_provider);
+            var caller = _provider.GetRequiredService<EsbLoanHttpClient>();
 
             var esbCallerResponse = await caller.ExecuteAsync(contractNumber);
 

@@ -22,7 +22,7 @@ public class PaymentScheduleHandler
     public PaymentScheduleHandler(IServiceProvider provider)
     {
         _provider = provider;
-        _logger = Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<ILogger<PaymentScheduleHandler>>(_provider);
+        _logger = _provider.GetRequiredService<ILogger<PaymentScheduleHandler>>();
     }
     
     /// <summary>
@@ -64,7 +64,7 @@ public class PaymentScheduleHandler
     {
         try
         {
-            var caller = Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<EsbPaymentScheduleHttpClient>(_provider);
+            var caller = _provider.GetRequiredService<EsbPaymentScheduleHttpClient>();
 
             var esbCallerResponse = await caller.ExecuteAsync(contractNumber);
             

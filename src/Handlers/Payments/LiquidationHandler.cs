@@ -15,7 +15,7 @@ public class LiquidationHandler
     public LiquidationHandler(IServiceProvider provider)
     {
         _provider = provider;
-        _logger = Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<ILogger<LiquidationHandler>>(_provider);
+        _logger = _provider.GetRequiredService<ILogger<LiquidationHandler>>();
     }
     
     /// <summary>
@@ -25,9 +25,9 @@ public class LiquidationHandler
     {
         try
         {
-            var caller = Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<SetEarlyRepaymentHttpClient>(_provider);
+            var caller = _provider.GetRequiredService<SetEarlyRepaymentHttpClient>();
 
-            var esbConfig = Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<IConfiguration>(_provider);
+            var esbConfig = _provider.GetRequiredService<IConfiguration>();
 
             // Only CaughtException is handled; any other exception from this call propagates to
             // the caller.

@@ -16,7 +16,7 @@ public class RepaymentHandler
     public RepaymentHandler(IServiceProvider provider)
     {
         _provider = provider;
-        _logger = Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<ILogger<RepaymentHandler>>(_provider);
+        _logger = _provider.GetRequiredService<ILogger<RepaymentHandler>>();
     }
     
     /// <summary>
@@ -27,7 +27,7 @@ public class RepaymentHandler
     {
         try
         {
-            var caller = Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<EsbDebtPaymentHttpClient>(_provider);
+            var caller = _provider.GetRequiredService<EsbDebtPaymentHttpClient>();
 
             // The cast throws if TotalAmount is null, and that exception is not a CaughtException,
             // so it escapes this handler.
