@@ -58,7 +58,6 @@ namespace DorleTor.Payment.Handlers.DebtInfos
             try
             {
                 var client = _provider.GetRequiredService<GetEarlyRepaymentHttpClient>();
-                var config = _provider.GetRequiredService<IConfiguration>();
 
                 var request = new GetEarlyRepaymentInfoRequest(contract, t24Date);
                 

@@ -51,7 +51,6 @@ namespace DorleTor.Payment.Handlers.DebtInfos
             try
             {
                 var client = _provider.GetRequiredService<GetEarlyRepaymentHttpClient>();
-                var configuration = _provider.GetRequiredService<IConfiguration>();
                 // An empty or null maturityDate falls back to t24Date. Otherwise maturityDate wins
                 // even when t24Date is set.
                 var loanTime = string.IsNullOrEmpty(maturityDate) ? t24Date : maturityDate;

@@ -27,8 +27,6 @@ public class LiquidationHandler
         {
             var caller = _provider.GetRequiredService<SetEarlyRepaymentHttpClient>();
 
-            var esbConfig = _provider.GetRequiredService<IConfiguration>();
-
             // Only CaughtException is handled; any other exception from this call propagates to
             // the caller.
             await caller.ExecuteAsync(new SetEarlyRepaymentInfoRequest(request.ContractNumber, request.PaymentDate));
