@@ -1,3 +1,4 @@
+using DorleTor.Payment.Extensions;
 using FluentValidation;
 
 namespace DorleTor.Payment.Requests;
@@ -7,7 +8,7 @@ public class PaymentRequestModelValidator : BaseRequestValidator<PaymentRequestM
     public PaymentRequestModelValidator()
     {
         // The match is exact and case-sensitive, so only "Repayment" or "Liquidation" pass.
-        RuleFor(x => x.PaymentType).Must(x => x is "Repayment" or "Liquidation")
+        RuleFor(x => x.PaymentType).Must(x => x is PaymentType.Repayment or PaymentType.Liquidation)
             .WithMessage("Thông tin PaymentType không đúng");
         
         // The nested validator applies the repayment rules to the repayment object.

@@ -1,5 +1,6 @@
 using DorleTor.Payment.Clients.Esb;
 using DorleTor.Payment.Clients.Esb.Requests;
+using DorleTor.Payment.Extensions;
 using DorleTor.Payment.Models.Variables;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
@@ -33,14 +34,14 @@ public class LiquidationHandler
             
             // This exact status string is what the handler reports; a consumer matching on it must
             // use the same spelling.
-            request.RepaymentStatus = "LiquidaitonSuccess";
+            request.RepaymentStatus = PaymentStatus.LiquidaitonSuccess;
 
             return (request.RepaymentStatus, string.Empty, string.Empty);
         }
         catch (Brostech.Exceptions.CaughtException e)
         {
             _logger.LogError($"Lỗi set early repayment: {e.Message}");
-            request.RepaymentStatus = "LiquidaitonFailed";
+            request.RepaymentStatus = PaymentStatus.LiquidaitonFailed;
             return (request.RepaymentStatus, e.Code, e.Message);
         }
     }

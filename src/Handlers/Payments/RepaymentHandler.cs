@@ -2,6 +2,7 @@ using Brostech.Exceptions;
 using DorleTor.Payment.Clients.Esb;
 using DorleTor.Payment.Clients.Esb.Requests;
 using DorleTor.Payment.Clients.Esb.Responses;
+using DorleTor.Payment.Extensions;
 using DorleTor.Payment.Models.Variables;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
@@ -35,14 +36,14 @@ public class RepaymentHandler
             
             // A missing response or result leaves the reference null.
             request.DorleTorRefId = esbCallerResponse?.DebtPaymentResult?.DorleTorRefId;
-            request.RepaymentStatus = "PASS";
+            request.RepaymentStatus = RepaymentState.PASS;
             
             return request;
         }
         catch(CaughtException ce)
         {
             _logger.LogError($"Lỗi debt payment: {ce.Message}");
-            request.RepaymentStatus = "FAILED";
+            request.RepaymentStatus = RepaymentState.FAILED;
             request.ErrorCode = ce?.Code;
             request.ErrorMessage = ce?.Message;
             return request;
