@@ -46,7 +46,7 @@ internal static class PaymentUtils
         services.AddZeebeWorker<LoanListWorker>();
         services.AddZeebeWorker<DebtCollectionWorker>();
         services.AddZeebeWorker<DebtCollectionV1Worker>();
-        services.AddZeebeWorker<EarlyRepaymentWorkerWorker>();
+        services.AddZeebeWorker<EarlyRepaymentWorker>();
         services.AddZeebeWorker<EarlyRepaymentLiquidationWorker>();
         services.AddZeebeWorker<PaymentScheduleWorker>();
         services.AddZeebeWorker<RepaymentWorker>();

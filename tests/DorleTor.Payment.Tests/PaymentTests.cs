@@ -31,7 +31,7 @@ public class PaymentTests
             typeof(EsbLoanHttpClient), typeof(EsbPaymentHistoryHttpClient), typeof(EsbPaymentScheduleHttpClient),
             typeof(GetEarlyRepaymentHttpClient), typeof(SetEarlyRepaymentHttpClient),
             typeof(IDorleTorLoanProvider), typeof(IDorleTorPaymentProvider),
-            typeof(LoanListWorker), typeof(DebtCollectionWorker), typeof(DebtCollectionV1Worker), typeof(EarlyRepaymentWorkerWorker),
+            typeof(LoanListWorker), typeof(DebtCollectionWorker), typeof(DebtCollectionV1Worker), typeof(EarlyRepaymentWorker),
             typeof(EarlyRepaymentLiquidationWorker), typeof(PaymentScheduleWorker), typeof(RepaymentWorker), typeof(LiquidationWorker)
         ];
         Assert.All(registered, x => Assert.NotNull(harness.Services.GetService(x)));

@@ -13,11 +13,11 @@ namespace DorleTor.Payment.BackgroudServices
     /// collection's maturity date and the T24 date.
     /// </summary>
     [ZeebeTask("OAPI_Q_EARLY_REPAYMENT")]
-    public class EarlyRepaymentWorkerWorker : ZeebeWorker
+    public class EarlyRepaymentWorker : ZeebeWorker
     {
         private readonly IServiceProvider _provider;
 
-        public EarlyRepaymentWorkerWorker(IServiceProvider provider)
+        public EarlyRepaymentWorker(IServiceProvider provider)
         {
             _provider = provider;
         }
