@@ -32,9 +32,9 @@ namespace DorleTor.Payment.Clients.Esb
         protected override async Task ThrowCaughtError(HttpResponseMessage response, System.Threading.CancellationToken cancellation = default)
         {
             var responseString = await response.Content.ReadAsStringAsync(cancellation);
-            var createContractError = JsonConvert.DeserializeObject<EsbErrorMessage>(responseString);
+            var error = JsonConvert.DeserializeObject<EsbErrorMessage>(responseString);
             
-            throw new CaughtException(createContractError?.Error?.Code ?? "", createContractError?.Error?.Message);
+            throw new CaughtException(error?.Error?.Code ?? "", error?.Error?.Message);
         }
         
         /// <summary>
@@ -44,8 +44,8 @@ namespace DorleTor.Payment.Clients.Esb
         protected override async Task ThrowInternalServerError(HttpResponseMessage response, System.Threading.CancellationToken cancellation = default)
         {
             var responseString = await response.Content.ReadAsStringAsync(cancellation);
-            var createContractError = JsonConvert.DeserializeObject<EsbErrorMessage>(responseString);
-            throw new UncaughtException(createContractError?.Error?.Code ?? "", createContractError?.Error?.Message);
+            var error = JsonConvert.DeserializeObject<EsbErrorMessage>(responseString);
+            throw new UncaughtException(error?.Error?.Code ?? "", error?.Error?.Message);
         }
 
         /// <summary>
