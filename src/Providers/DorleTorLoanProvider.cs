@@ -40,7 +40,7 @@ public class DorleTorLoanProvider : IDorleTorLoanProvider
         // RepaymentDate.
         var periodDate = variables?.PaymentSchedule?.PaymentSchedules?.FirstOrDefault()?.PeriodDate;
         // Dates arrive as yyyyMMdd strings; an empty or missing date leaves RepaymentDate null.
-        var queryDate = !string.IsNullOrEmpty(periodDate) ? (DateTime?)ConvertUtils.GetDateTimeExact(periodDate, "yyyyMMdd") : null;
+        var repaymentDate = !string.IsNullOrEmpty(periodDate) ? (DateTime?)ConvertUtils.GetDateTimeExact(periodDate, "yyyyMMdd") : null;
         var histories = ConvertToPaymentHistories(variables.EarlyRepayment?.EarlyRepayments);
         var schedules = ConvertToPaymentSchedule(variables.PaymentSchedule?.PaymentSchedules);
         var customerPhone = !string.IsNullOrEmpty(variables?.Loan?.MobilePhone) ?
@@ -59,7 +59,7 @@ public class DorleTorLoanProvider : IDorleTorLoanProvider
             Tenor = variables?.PaymentSchedule?.Tenor,
             RemainingDebtBalance = variables?.EarlyRepayment?.RemainingDebtBalance,
             PaidAmount = variables?.EarlyRepayment?.PaidAmount,
-            RepaymentDate = queryDate == null ? null : queryDate.Value.Day,
+            RepaymentDate = repaymentDate == null ? null : repaymentDate.Value.Day,
             NextPeriodAmount = variables?.PaymentSchedule?.PaymentSchedules?.FirstOrDefault()?.TotalAmount,
             OutsNextPeriodAmount = GetOutsNextPeriodAmount(variables, variables?.DebtCollection?.AcctBalance4200, periodAmount),
             PaymentHistories = histories ?? new(),
@@ -84,7 +84,7 @@ public class DorleTorLoanProvider : IDorleTorLoanProvider
         var result = await command.SendWithRetry(cancellationToken: cancellation);
         var variables = JsonConvert.DeserializeObject<ContractInfoProcessVariable>(result.Variables) ?? new ContractInfoProcessVariable();
         var periodDate = variables?.PaymentSchedule?.PaymentSchedules?.FirstOrDefault()?.PeriodDate;
-        var queryDate = !string.IsNullOrEmpty(periodDate) ? (DateTime?)ConvertUtils.GetDateTimeExact(periodDate, "yyyyMMdd") : null;
+        var repaymentDate = !string.IsNullOrEmpty(periodDate) ? (DateTime?)ConvertUtils.GetDateTimeExact(periodDate, "yyyyMMdd") : null;
         var histories = ConvertToPaymentHistories(variables.EarlyRepayment?.EarlyRepayments);
         var schedules = ConvertToPaymentSchedule(variables.PaymentSchedule?.PaymentSchedules);
         var customerPhone = !string.IsNullOrEmpty(variables?.Loan?.MobilePhone) ?
@@ -103,7 +103,7 @@ public class DorleTorLoanProvider : IDorleTorLoanProvider
             Tenor = variables?.PaymentSchedule?.Tenor,
             RemainingDebtBalance = variables?.EarlyRepayment?.RemainingDebtBalance,
             PaidAmount = variables?.EarlyRepayment?.PaidAmount,
-            RepaymentDate = queryDate == null ? null : queryDate.Value.Day,
+            RepaymentDate = repaymentDate == null ? null : repaymentDate.Value.Day,
             NextPeriodAmount = GetNextPeriodAmount(variables),
             OutsNextPeriodAmount = GetOutsNextPeriodAmount(variables, variables?.DebtCollectionV1?.AcctBalance4200, outsNextPeriodAmount),
             PaymentHistories = histories ?? new(),
@@ -127,7 +127,7 @@ public class DorleTorLoanProvider : IDorleTorLoanProvider
                 InterestAmount = x.InterestAmount,
                 PeriodAmount = x.PeriodAmount,
                 Period = index + 1,
-                PeriodDate = string.IsNullOrEmpty(x.PeriodDate) ? (DateOnly?)null
+                PeriodDate = string.IsNullOrEmpty(x.PeriodDate) ? null
                     : DateOnly.FromDateTime(ConvertUtils.GetDateTimeExact(x.PeriodDate, "yyyyMMdd")),
                 PrincipalAmount = x.PrincipalAmount,
                 TotalAmount = x.TotalAmount,
@@ -151,7 +151,7 @@ public class DorleTorLoanProvider : IDorleTorLoanProvider
             {
                 Period = i,
                 PeriodDate = ConvertUtils.GetDateOnlyExact(value?.PaymentDate, "yyyy-MM-dd HH:mm:ss"),
-                OutsAmount = GetOustAmount(value),
+                OutsAmount = GetOutsAmount(value),
                 PeriodAmount = GetPeriodAmount(value),
                 RepaidAmount = GetRepaidAmount(value)
             };
@@ -164,8 +164,8 @@ public class DorleTorLoanProvider : IDorleTorLoanProvider
     {
         if (variables == null)
             return null;
-        var fee = variables?.EarlyRepaymentLiquidation?.LiquidationAmount;
-        var term = variables?.Loan?.TotalLoan;
+        var payoffAmount = variables?.EarlyRepaymentLiquidation?.LiquidationAmount;
+        var totalLoan = variables?.Loan?.TotalLoan;
         var remuneration = variables?.EarlyRepaymentLiquidation?.RemunerationFees;
         EarlyRepaymentVariable model = new()
         {
@@ -174,23 +174,23 @@ public class DorleTorLoanProvider : IDorleTorLoanProvider
         };
         // A liquidation amount not above the remuneration fees yields zero; a null on either side
         // makes this false and the checks go on.
-        if (fee <= remuneration)
+        if (payoffAmount <= remuneration)
         {
             model.LiquidationAmount = 0;
             return model;
         }
         // Only for a TotalLoan of 1 are the fees deducted and the balance held subtracted; any
         // other value returns the raw liquidation amount.
-        if (term == 1)
+        if (totalLoan == 1)
         {
-            var liquidationAmount = fee - remuneration;
+            var liquidationAmount = payoffAmount - remuneration;
             // Example: liquidation 1000, remuneration 100, balance 300 gives 600; a balance of 900
             // or more gives 0. A null balance makes the comparison false, so 0.
             var result = liquidationAmount > acctBalance4200 ? liquidationAmount - acctBalance4200 : 0;
             model.LiquidationAmount = result;
             return model;
         }
-        model.LiquidationAmount = fee;
+        model.LiquidationAmount = payoffAmount;
         return model;
     }
 
@@ -225,7 +225,7 @@ public class DorleTorLoanProvider : IDorleTorLoanProvider
                     ConvertUtils.GetDouble(model.RepaidPe, 0) + ConvertUtils.GetDouble(model.RepaidPs, 0);
     }
 
-    private static double? GetOustAmount(EarlyRepaymentList model)
+    private static double? GetOutsAmount(EarlyRepaymentList model)
     {
         if (model == null)
             return null;
@@ -245,19 +245,19 @@ public class DorleTorLoanProvider : IDorleTorLoanProvider
     {
         // With a null balance or Pdamt the difference is null, the comparison below is false, and
         // repayAmtMonth is returned unchanged.
-        var totalTupay = acctBalanceT4200 - variable?.DebtCollection?.Pdamt;
+        var balanceAfterPastDue = acctBalanceT4200 - variable?.DebtCollection?.Pdamt;
         var feeAmount = variable?.DebtCollection?.FeeAmount;
         // Only a balance larger than the past-due amount reduces the next instalment; otherwise
         // the full monthly amount is still owed.
         if (variable?.DebtCollection?.Pdamt < acctBalanceT4200)
         {
-            // Example: balance 500, Pdamt 200, month 450: totalTupay 300, th 150; if the fee is
-            // 150 or more the result is 0, else 150.
-            var th = repayAmtMonth - totalTupay;
-            var result = th <= feeAmount ? 0 : th;
+            // Example: balance 500, Pdamt 200, month 450: balanceAfterPastDue 300, remainingAmount
+            // 150; if the fee is 150 or more the result is 0, else 150.
+            var remainingAmount = repayAmtMonth - balanceAfterPastDue;
+            var result = remainingAmount <= feeAmount ? 0 : remainingAmount;
             // When the amount already held beyond the past-due sum covers the whole month, nothing
             // is outstanding for the next period.
-            return repayAmtMonth < totalTupay ? 0 : result;
+            return repayAmtMonth < balanceAfterPastDue ? 0 : result;
         }
         return repayAmtMonth;
     }
