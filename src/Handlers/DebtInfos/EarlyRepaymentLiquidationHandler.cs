@@ -85,14 +85,14 @@ namespace DorleTor.Payment.Handlers.DebtInfos
                 {
                     ChargeAmount = string.IsNullOrEmpty(result?.ChargeAmount?.Trim())
                         ? null
-                        : (double?)result?.ChargeAmount?.Trim().GetDouble(),
+                        : result?.ChargeAmount?.Trim().GetDouble(),
                     RemunerationFees = string.IsNullOrEmpty(result?.RemunerationFees?.Trim())
                         ? null
-                        : (double?)result?.RemunerationFees?.Trim().GetDouble(),
+                        : result?.RemunerationFees?.Trim().GetDouble(),
                     PaidAmount = GetPaidAmount(result),
                     LiquidationAmount = string.IsNullOrEmpty(result?.TotalAmountRpy)
                         ? null
-                        : (double?)result?.TotalAmountRpy.GetDouble(),
+                        : result?.TotalAmountRpy.GetDouble(),
                     RemainingDebtBalance = result?.PaymentList?.Sum(x => x.OutsPr.GetDouble()),
                 }
             };
