@@ -46,7 +46,7 @@ public class LoanListHandler
             
             return (true, variable);
         }
-        catch (Exception e)
+        catch
         {
             return (false, null);
         }

@@ -51,7 +51,7 @@ public class PaymentScheduleHandler
             
             return (true, variable);
         }
-        catch (Exception e)
+        catch
         {
             return (false, null);
         }
